@@ -1,0 +1,7 @@
+namespace VELROREL
+{
+    public interface IValidity
+    {
+        bool IsValid { get; set; }
+    }
+}
