@@ -49,8 +49,9 @@ namespace VELROREL
             {
                 UserId = user.UserId;
                 UserName = user.Name;
+                Role = user.Role;
                 // Set directly rather than through NavigationService, so UserAppShell needs no
-                // navigation registration. Role is left unchanged on this path.
+                // navigation registration.
                 MainPage = new UserAppShell();
             }
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Firebase.Database;
-using Firebase.Database.Offline;
 using Firebase.Database.Query;
 using VELROREL.Model;
 

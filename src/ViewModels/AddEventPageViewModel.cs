@@ -88,6 +88,7 @@ namespace VELROREL.ViewModels
                 if (error == null)
                 {
                     PopupNavigation.Instance.PushAsync(new AlertPopup("S", "Event created successfully."));
+                    ClearPage();
                 }
             });
         });

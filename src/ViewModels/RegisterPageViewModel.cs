@@ -124,6 +124,7 @@ namespace VELROREL.ViewModels
         {
             Title = "Register User";
             _name = new ValidatableObject<string>(navigation);
+            _profilePicture = new ValidatableObject<string>(navigation);
             _mobileNo = new ValidatableObject<string>(navigation);
             _email = new ValidatableObject<string>(navigation);
             _address = new ValidatableObject<string>(navigation);

@@ -6,7 +6,6 @@ using Prism.Navigation;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
 using Reactive.Bindings.Notifiers;
-using Reactive.Bindings.TinyLinq;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

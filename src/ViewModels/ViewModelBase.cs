@@ -1,6 +1,5 @@
 using System.Net.Http;
 using Prism;
-using Prism.Commands;
 using Prism.Mvvm;
 using Prism.Navigation;
 using Xamarin.Essentials;

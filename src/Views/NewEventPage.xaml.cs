@@ -21,9 +21,9 @@ namespace VELROREL.Views
         {
             base.OnAppearing();
 
-            if (string.IsNullOrEmpty(App.UserId))
+            if (string.IsNullOrEmpty(App.UserId) || App.Role != "Admin")
             {
-                // Removing an item that is not in the list does nothing.
+                // Only an admin may add events. Removing an item that is not in the list does nothing.
                 ToolbarItems.Remove(AddNewEvent);
             }
             else

@@ -2,7 +2,6 @@ using Prism.Navigation;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
-using VELROREL.Entity;
 
 namespace VELROREL.Views
 {
