@@ -12,6 +12,7 @@ public class Screen
     readonly ConditionalWeakTable<object, View> _itemViews = new();
     readonly List<View> _inputs = new();
     readonly List<(string Text, Action Tap)> _taps = new();
+    readonly List<(string Text, Action Tap)> _shellTaps = new();
     Page _shown;
 
     public Screen(Application app) => _app = app;
@@ -20,6 +21,7 @@ public class Screen
     {
         _inputs.Clear();
         _taps.Clear();
+        _shellTaps.Clear();
         var text = new StringBuilder();
         var popup = PopupNavigation.Instance.PopupStack.LastOrDefault();
         Page page = popup;
@@ -54,13 +56,13 @@ public class Screen
         var flyout = controller.GenerateFlyoutGrouping().SelectMany(group => group).ToList();
         text.AppendLine("Flyout: " + string.Join(" | ", flyout.Select(e => Mark(TitleOf(e), e == shell.CurrentItem))));
         foreach (var element in flyout)
-            _taps.Add((TitleOf(element), () => controller.OnFlyoutItemSelected(element)));
+            _shellTaps.Add((TitleOf(element), () => controller.OnFlyoutItemSelected(element)));
         var item = shell.CurrentItem;
         if (item.Items.Count > 1)
         {
             text.AppendLine("Tabs: " + string.Join(" | ", item.Items.Select(s => Mark(s.Title, s == item.CurrentItem))));
             foreach (var section in item.Items)
-                _taps.Add((section.Title, () => item.CurrentItem = section));
+                _shellTaps.Add((section.Title, () => item.CurrentItem = section));
         }
         var current = item.CurrentItem;
         return current.Stack.Count > 1 ? current.Stack.Last() : ((IShellContentController)current.CurrentItem).GetOrCreateContent();
@@ -171,7 +173,8 @@ public class Screen
         switch (parts[0])
         {
             case "tap":
-                var target = _taps.FirstOrDefault(t => t.Text == rest);
+                // What the page shows comes before the shell's tabs and flyout items.
+                var target = _taps.Concat(_shellTaps).FirstOrDefault(t => t.Text == rest);
                 if (target.Tap == null)
                     return "nothing to tap: " + rest;
                 target.Tap();
