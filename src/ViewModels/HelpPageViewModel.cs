@@ -63,7 +63,7 @@ namespace VELROREL.ViewModels
         }
         public ICommand SendMessageCommand => new Command(() =>
         {
-            if (!string.IsNullOrEmpty(MessageText))
+            if (!string.IsNullOrWhiteSpace(MessageText))
             {
                 var messagevar = new Message()
                 {

@@ -65,3 +65,15 @@ public class Phone
         return this;
     }
 }
+
+// The server as the app reaches it, for what another user or the admin put there.
+public static class Server
+{
+    public static void Add(string collection, object document) =>
+        Plugin.CloudFirestore.CrossCloudFirestore.Current.Instance.GetCollection(collection).AddDocument(document, error => Assert.Null(error));
+
+    public static List<T> All<T>(string collection) =>
+        Plugin.CloudFirestore.CrossCloudFirestore.Current.Instance.GetCollection(collection).GetDocumentsAsync().Result.ToObjects<T>().ToList();
+
+    public static string FileOf(string name) => Path.Combine(Environment.GetEnvironmentVariable("HFPS_DATA"), name);
+}
