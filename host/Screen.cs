@@ -15,7 +15,11 @@ public class Screen
     readonly List<(string Text, Action Tap)> _shellTaps = new();
     Page _shown;
 
-    public Screen(Application app) => _app = app;
+    public Screen(Application app)
+    {
+        _app = app;
+        Render();
+    }
 
     public string Render()
     {
@@ -164,10 +168,18 @@ public class Screen
         _ => source.ToString()
     };
 
-    // Carries out one command on the screen as last drawn; returns what went wrong, or an empty string.
+    // Carries out one command on the screen as drawn now, then builds the screen it leads to, so that its
+    // page starts loading; returns what went wrong, or an empty string.
     public string Do(string command)
     {
         Render();
+        var result = Run(command);
+        Render();
+        return result;
+    }
+
+    string Run(string command)
+    {
         var parts = command.Trim().Split(' ', 2);
         var rest = parts.Length > 1 ? parts[1].Trim() : "";
         switch (parts[0])
