@@ -34,7 +34,6 @@ namespace Rg.Plugins.Popup.Services
         public Task PushAsync(PopupPage page, bool animate = true) => Device.InvokeOnMainThreadAsync(() =>
         {
             _stack.Add(page);
-            page.Parent = Application.Current;
             ((IPageController)page).SendAppearing();
         });
 
