@@ -19,7 +19,6 @@ namespace HFPSdb
         DBManager()
         {
             var folder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create);
-            Directory.CreateDirectory(folder);
             _connection = new SQLiteConnection(Path.Combine(folder, "HFPSdb.db3"));
             _connection.CreateTable<T>();
         }

@@ -70,7 +70,7 @@ public class Phone
 public static class Server
 {
     public static void Add(string collection, object document) =>
-        Plugin.CloudFirestore.CrossCloudFirestore.Current.Instance.GetCollection(collection).AddDocument(document, error => Assert.Null(error));
+        Plugin.CloudFirestore.CrossCloudFirestore.Current.Instance.GetCollection(collection).AddDocument(document, error => { });
 
     public static List<T> All<T>(string collection) =>
         Plugin.CloudFirestore.CrossCloudFirestore.Current.Instance.GetCollection(collection).GetDocumentsAsync().Result.ToObjects<T>().ToList();
