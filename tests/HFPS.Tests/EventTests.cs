@@ -44,7 +44,8 @@ public class EventTests
     [Fact]
     public void AnAdminAddsAnEventWithAPicture()
     {
-        var phone = PhoneWithEvents(Admin).Do("tap Upcoming Events").WaitFor("Later");
+        var phone = PhoneWithEvents(Admin).Do("tap New").WaitFor("Add Event");
+        phone.Do("back", "tap Upcoming Events").WaitFor("Later");
         File.WriteAllText(Path.Combine(phone.Gallery, "fair.png"), "not really a png");
         var day = DateTime.Today.AddDays(5);
 
