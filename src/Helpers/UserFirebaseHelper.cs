@@ -79,7 +79,8 @@ namespace VELROREL.Helpers
                   UserId = user.UserId,
                   Name = user.Name,
                   MobileNo = user.MobileNo,
-                  ProfilePicture = user.ProfilePicture
+                  ProfilePicture = user.ProfilePicture,
+                  CreatedAt = toUpdateUser.Object.CreatedAt
               });
         }
 

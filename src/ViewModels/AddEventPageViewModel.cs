@@ -69,16 +69,22 @@ namespace VELROREL.ViewModels
 
             string fileUrl;
             EventModel eve;
+            if (file == null)
+            {
+                await PopupNavigation.Instance.PushAsync(new AlertPopup("W", "Select a picture for the event."));
+                return;
+            }
             var guid = Guid.NewGuid();
             string image = guid.ToString() + Path.GetExtension(file.Path);
-            fileUrl = await firebaseStorageHelper.UploadFile(file.GetStream(), image);
+            using (var stream = file.GetStream())
+                fileUrl = await firebaseStorageHelper.UploadFile(stream, image);
             eve = new EventModel()
             {
                 Title = Title,
                 Venue = Venue,
                 Description = Description,
-                Date = Date + DurationFrom,
-                Duration = DateTime.Today.Add(DurationFrom).ToString("HH:mm tt") + " - " + DateTime.Today.Add(DurationTo).ToString("HH:mm tt"),
+                Date = Date.Date + DurationFrom,
+                Duration = DateTime.Today.Add(DurationFrom).ToString("hh:mm tt") + " - " + DateTime.Today.Add(DurationTo).ToString("hh:mm tt"),
                 Image = image,
                 ImageUrl = fileUrl
             };
@@ -90,6 +96,8 @@ namespace VELROREL.ViewModels
                     PopupNavigation.Instance.PushAsync(new AlertPopup("S", "Event created successfully."));
                     ClearPage();
                 }
+                else
+                    PopupNavigation.Instance.PushAsync(new AlertPopup("E", error.Message));
             });
         });
         public ICommand SelectEventPic =>
@@ -111,6 +119,7 @@ namespace VELROREL.ViewModels
                         }
                         catch (Exception ex)
                         {
+                            await PopupNavigation.Instance.PushAsync(new AlertPopup("E", ex.Message));
                         }
                     }
                 );

@@ -6,6 +6,7 @@ using Plugin.CloudFirestore.Extensions;
 using Prism.Navigation;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
+using Rg.Plugins.Popup.Services;
 using System;
 using System.Linq;
 using System.Reactive.Disposables;
@@ -73,11 +74,21 @@ namespace VELROREL.ViewModels
                     CreatedAt = DateTime.Now
                 };
                 var collectionPath = CrossCloudFirestore.Current.Instance.GetCollection(Message.CollectionPath);
-                collectionPath.AddDocument(messagevar, (error) => { });
-                MessageText = " ";
+                collectionPath.AddDocument(messagevar, (error) =>
+                {
+                    if (error != null)
+                        PopupNavigation.Instance.PushAsync(new AlertPopup("E", error.Message));
+                });
+                MessageText = "";
                 HelpPage.chatPage.EnableKeyboard();
 
             }
         });
+
+        public override void Destroy()
+        {
+            base.Destroy();
+            _disposables.Dispose();
+        }
     }
 }

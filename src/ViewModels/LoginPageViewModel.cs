@@ -137,6 +137,7 @@ namespace VELROREL.ViewModels
                 catch (Exception ex)
                 {
                     Console.WriteLine("Error: {0}", ex.Message);
+                    await PopupNavigation.Instance.PushAsync(new AlertPopup("E", ex.Message));
                 }
 
             }

@@ -65,5 +65,11 @@ namespace VELROREL.ViewModels
                 await PopupNavigation.Instance.PushAsync(new AddEventPage());
             }
            );
+
+        public override void Destroy()
+        {
+            base.Destroy();
+            _disposables.Dispose();
+        }
     }
 }

@@ -132,7 +132,7 @@ namespace VELROREL.ViewModels
             AddValidations();
 
         }
-        public ICommand CreateUser => new Command(() =>
+        public ICommand CreateUser => new Command(async () =>
         {
             IsValid = true;
             if (Validate())
@@ -140,7 +140,7 @@ namespace VELROREL.ViewModels
                 try
                 {
                     var msg = string.Empty;
-                    Task.Run(async () =>
+                    await Task.Run(async () =>
                     {
                         IQuerySnapshot userSnap = await CrossCloudFirestore.Current
                                   .Instance
@@ -178,6 +178,8 @@ namespace VELROREL.ViewModels
                                 {
                                     ClearPage();
                                 }
+                                else
+                                    PopupNavigation.Instance.PushAsync(new AlertPopup("E", error.Message));
 
                             }));
                         }
@@ -186,6 +188,7 @@ namespace VELROREL.ViewModels
                 catch (Exception e)
                 {
                     Console.WriteLine("Error: {0}", e.Message);
+                    await PopupNavigation.Instance.PushAsync(new AlertPopup("E", e.Message));
                 }
             }
         });

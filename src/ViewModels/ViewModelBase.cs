@@ -47,7 +47,7 @@ namespace VELROREL.ViewModels
         }
         public virtual void Destroy()
         {
-            
+            Connectivity.ConnectivityChanged -= ConnectivityOnConnectivityChanged;
         }
         public virtual void OnNavigatedFrom(INavigationParameters parameters)
         {

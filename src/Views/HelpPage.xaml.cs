@@ -18,7 +18,7 @@ namespace VELROREL.Views
 
         public void ScrolToLast(MessageFirestoreViewModel lastMessage)
         {
-            Task.Run(() =>
+            Device.BeginInvokeOnMainThread(() =>
             {
                 // End places the message against the list's bottom edge.
                 MessageList.ScrollTo(lastMessage, position: ScrollToPosition.End, animated: true);

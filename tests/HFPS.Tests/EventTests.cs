@@ -57,10 +57,21 @@ public class EventTests
 
         phone.Do("back").WaitFor("Fair");
         Assert.True(phone.Text.IndexOf("Soon") < phone.Text.IndexOf("Fair") && phone.Text.IndexOf("Fair") < phone.Text.IndexOf("Later"));
-        Assert.Contains("16:00 PM - 18:30 PM", phone.Text);
+        Assert.Contains("04:00 PM - 06:30 PM", phone.Text);
         var stored = Server.All<EventModel>(EventModel.CollectionPath).Single(e => e.Title == "Fair");
         Assert.Equal(day.AddHours(16), stored.Date);
         Assert.True(File.Exists(new Uri(stored.ImageUrl).LocalPath));
+    }
+
+    [Fact]
+    public void AddingAsksForAPictureAndKeepsTheDefaultDay()
+    {
+        var phone = PhoneWithEvents(Admin).Do("tap New", "type 1 Meet", "tap Add").WaitFor("Select a picture for the event.");
+        File.WriteAllText(Path.Combine(phone.Gallery, "meet.png"), "not really a png");
+
+        phone.Do("tap OK", "tap Select Picture").WaitFor("meet.png");
+        phone.Do("type 5 09:15", "tap Add").WaitFor("Event created successfully.");
+        Assert.Equal(DateTime.Today.AddHours(9.25), Server.All<EventModel>(EventModel.CollectionPath).Single(e => e.Title == "Meet").Date);
     }
 
     [Theory]

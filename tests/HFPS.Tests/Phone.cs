@@ -24,7 +24,10 @@ public class Phone
         Environment.SetEnvironmentVariable("HFPS_GALLERY", Gallery = NewFolder("gallery"));
         TextPlatform.Init();
         while (PopupNavigation.Instance.PopupStack.Count > 0)
+        {
             PopupNavigation.Instance.PopAsync();
+            TextPlatform.Settle(0);
+        }
         App.UserId = App.UserName = App.Role = null;
         DBManager<HFPSdb.User>.Instance.DeleteAll();
         if (stored != null)
