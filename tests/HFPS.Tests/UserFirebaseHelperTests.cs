@@ -18,7 +18,8 @@ public class UserFirebaseHelperTests
         Assert.Equal(key, (await helper.GetUserByMobile("9111111111")).UserId);
 
         await helper.UpdateUser(new User { UserId = key, Name = "Ravi K", MobileNo = "9111111111" });
-        Assert.Equal(("Ravi K", created), ((await helper.GetUser(key)).Name, (await helper.GetUser(key)).CreatedAt));
+        var updated = await helper.GetUser(key);
+        Assert.Equal(("Ravi K", created), (updated.Name, updated.CreatedAt));
         Assert.Equal(2, (await helper.GetAllUser()).Count);
 
         await helper.DeleteUser(key);
