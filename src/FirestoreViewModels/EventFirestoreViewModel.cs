@@ -15,16 +15,16 @@ namespace VELROREL.FirestoreViewModels
         public DateTime Date { get; set; }
         public ReactivePropertySlim<string> Image { get; set; } = new ReactivePropertySlim<string>();
         public ReactivePropertySlim<string> ImageUrl { get; set; } = new ReactivePropertySlim<string>();
-        public EventFirestoreViewModel(EventModel obj)
+        public EventFirestoreViewModel(EventModel eventModel)
         {
-            EventId = obj.EventId; 
-            Title.Value= obj.Title;
-            Venue.Value= obj.Venue;
-            Description.Value= obj.Description;
-            Date = obj.Date;
-            Duration.Value= obj.Duration;
-            Image.Value= obj.Image;
-            ImageUrl.Value= obj.ImageUrl;
+            EventId = eventModel.EventId; 
+            Title.Value= eventModel.Title;
+            Venue.Value= eventModel.Venue;
+            Description.Value= eventModel.Description;
+            Date = eventModel.Date;
+            Duration.Value= eventModel.Duration;
+            Image.Value= eventModel.Image;
+            ImageUrl.Value= eventModel.ImageUrl;
         }
         public void Update(string title, string venue, string description, DateTime date , string duration, string image, string imageUrl)
         {

@@ -33,7 +33,7 @@ namespace VELROREL.Helpers
         }
         public async Task<string> AddUser(User user)
         {
-            var tmp = await firebase
+            var addedUser = await firebase
                   .Child("Users")
                   .PostAsync(new User() 
                   { 
@@ -43,9 +43,9 @@ namespace VELROREL.Helpers
                       ProfilePicture= user.ProfilePicture,
                       CreatedAt= user.CreatedAt
                   } , true);
-            user.UserId = tmp.Key;
+            user.UserId = addedUser.Key;
             await this.UpdateUser(user);
-            return tmp.Key;
+            return addedUser.Key;
         }
 
         public async Task<User> GetUser(string userId)

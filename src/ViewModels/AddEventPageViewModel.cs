@@ -68,7 +68,7 @@ namespace VELROREL.ViewModels
         {
 
             string fileUrl;
-            EventModel eve;
+            EventModel eventModel;
             if (file == null)
             {
                 await PopupNavigation.Instance.PushAsync(new AlertPopup("W", "Select a picture for the event."));
@@ -78,7 +78,7 @@ namespace VELROREL.ViewModels
             string image = guid.ToString() + Path.GetExtension(file.Path);
             using (var stream = file.GetStream())
                 fileUrl = await firebaseStorageHelper.UploadFile(stream, image);
-            eve = new EventModel()
+            eventModel = new EventModel()
             {
                 Title = Title,
                 Venue = Venue,
@@ -88,8 +88,8 @@ namespace VELROREL.ViewModels
                 Image = image,
                 ImageUrl = fileUrl
             };
-            var eventDocumnetPath = CrossCloudFirestore.Current.Instance.GetCollection(EventModel.CollectionPath);
-            eventDocumnetPath.AddDocument(eve, (error) =>
+            var collectionPath = CrossCloudFirestore.Current.Instance.GetCollection(EventModel.CollectionPath);
+            collectionPath.AddDocument(eventModel, (error) =>
             {
                 if (error == null)
                 {
@@ -107,11 +107,10 @@ namespace VELROREL.ViewModels
                         await CrossMedia.Current.Initialize();
                         try
                         {
-                            var _file = await CrossMedia.Current.PickPhotoAsync(new PickMediaOptions
+                            file = await CrossMedia.Current.PickPhotoAsync(new PickMediaOptions
                             {
-                                PhotoSize = Plugin.Media.Abstractions.PhotoSize.Medium
+                                PhotoSize = PhotoSize.Medium
                             });
-                            file = _file;
                             if (file == null)
                                 return;
                             EventPic = Path.GetFileName(file.Path);

@@ -34,8 +34,7 @@ namespace VELROREL.ViewModels
             InitChat();
             Messages.CollectionChanged += (sender, e) =>
             {
-                var value = Messages[Messages.Count - 1];
-                HelpPage.chatPage.ScrolToLast(value);
+                HelpPage.chatPage.ScrollToLast(Messages[Messages.Count - 1]);
             };
         }
         private void InitChat()
@@ -66,7 +65,7 @@ namespace VELROREL.ViewModels
         {
             if (!string.IsNullOrWhiteSpace(MessageText))
             {
-                var messagevar = new Message()
+                var message = new Message()
                 {
                     ChatId = DateTime.Now.ToString("ddMMyyyymmssff"),
                     SenderId = App.UserId,
@@ -74,7 +73,7 @@ namespace VELROREL.ViewModels
                     CreatedAt = DateTime.Now
                 };
                 var collectionPath = CrossCloudFirestore.Current.Instance.GetCollection(Message.CollectionPath);
-                collectionPath.AddDocument(messagevar, (error) =>
+                collectionPath.AddDocument(message, (error) =>
                 {
                     if (error != null)
                         PopupNavigation.Instance.PushAsync(new AlertPopup("E", error.Message));

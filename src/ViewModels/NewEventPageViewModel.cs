@@ -41,20 +41,20 @@ namespace VELROREL.ViewModels
                                                                        .GetCollection(EventModel.CollectionPath);
                             var query = collectionPath.WhereGreaterThanOrEqualsTo("Date", DateTime.Now).OrderBy("Date", false);
                             query.ObserveAdded()
-                                .Select(change => (event1: change.Document.ToObject<EventModel>(), index: change.NewIndex))
-                                .Select(t => (model: new EventFirestoreViewModel(t.event1), index: t.index))
+                                .Select(change => (eventModel: change.Document.ToObject<EventModel>(), index: change.NewIndex))
+                                .Select(t => (model: new EventFirestoreViewModel(t.eventModel), index: t.index))
                                 .Subscribe(t => Eve.InsertOnScheduler(t.index, t.model))
                                 .AddTo(_disposables);
                             query.ObserveModified()
                                 .Select(change => change.Document.ToObject<EventModel>())
-                                .Select(message => (message: message, model: Eve.FirstOrDefault(x => x.EventId == message.EventId)))
+                                .Select(eventModel => (eventModel: eventModel, model: Eve.FirstOrDefault(x => x.EventId == eventModel.EventId)))
                                 .Where(t => t.model != null)
-                                .Subscribe(t => t.model.Update(t.message.Title, t.message.Venue, t.message.Description, t.message.Date, t.message.Duration, t.message.Image, t.message.ImageUrl))
+                                .Subscribe(t => t.model.Update(t.eventModel.Title, t.eventModel.Venue, t.eventModel.Description, t.eventModel.Date, t.eventModel.Duration, t.eventModel.Image, t.eventModel.ImageUrl))
                                  .AddTo(_disposables);
                         }
                     );
             }
-            catch(Exception ex)
+            catch(Exception)
             {
             }
         }

@@ -146,20 +146,20 @@ namespace VELROREL.ViewModels
                                   .Instance
                                   .GetCollection(User.CollectionPath)
                                   .GetDocumentsAsync();
-                        User exist = userSnap.ToObjects<User>().FirstOrDefault(c => c.Email == this.Email.Value);
-                        User exist1 = userSnap.ToObjects<User>().FirstOrDefault(c => c.MobileNo == this.MobileNo.Value);
-                        if (exist != null)
+                        User userWithEmail = userSnap.ToObjects<User>().FirstOrDefault(c => c.Email == this.Email.Value);
+                        User userWithMobileNo = userSnap.ToObjects<User>().FirstOrDefault(c => c.MobileNo == this.MobileNo.Value);
+                        if (userWithEmail != null)
                         {
                             msg = "This email is already exists.\n";
                         }
-                        if (exist1 != null)
+                        if (userWithMobileNo != null)
                         {
                             msg += "This mobile no. is already exists.\n";
                         }
 
                         if (msg.Length > 0)
                         {
-                           await PopupNavigation.Instance.PushAsync(new AlertPopup("E", msg.ToString()), true);
+                           await PopupNavigation.Instance.PushAsync(new AlertPopup("E", msg), true);
                         }
                         else
                         {
@@ -172,7 +172,7 @@ namespace VELROREL.ViewModels
                                 Password = this.Password.Value,
                                 ProfilePicture = this.ProfilePicture.Value
                             };
-                            CrossCloudFirestore.Current.Instance.GetCollection(User.CollectionPath).AddDocument(user, (CompletionHandler)((error) =>
+                            CrossCloudFirestore.Current.Instance.GetCollection(User.CollectionPath).AddDocument(user, (error) =>
                             {
                                 if (error == null)
                                 {
@@ -181,7 +181,7 @@ namespace VELROREL.ViewModels
                                 else
                                     PopupNavigation.Instance.PushAsync(new AlertPopup("E", error.Message));
 
-                            }));
+                            });
                         }
                     });
                 }

@@ -70,9 +70,9 @@ namespace VELROREL.ViewModels
         }
     }
 
-    public abstract class ViewModelBase<TParameer>: ViewModelBase
+    public abstract class ViewModelBase<TParameter>: ViewModelBase
     {
-        public abstract void Prepare(TParameer parameer);
+        public abstract void Prepare(TParameter parameter);
 
         protected ViewModelBase(INavigationService navigationService)
             : base(navigationService)
@@ -83,8 +83,8 @@ namespace VELROREL.ViewModels
         public override void Initialize(INavigationParameters parameters)
         {
             base.Initialize(parameters);
-            var parameer = (TParameer)parameters[ParameterKey];
-            Prepare(parameer);
+            var parameter = (TParameter)parameters[ParameterKey];
+            Prepare(parameter);
         }
 
 

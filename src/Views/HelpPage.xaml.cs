@@ -16,7 +16,7 @@ namespace VELROREL.Views
             
         }
 
-        public void ScrolToLast(MessageFirestoreViewModel lastMessage)
+        public void ScrollToLast(MessageFirestoreViewModel lastMessage)
         {
             Device.BeginInvokeOnMainThread(() =>
             {
